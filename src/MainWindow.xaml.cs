@@ -16,7 +16,7 @@ namespace OpenSoulSetup {
         private bool _installCompleted;
 
         private ConfirmInstallView _confirmView;
-        private ProgressInstallView _progressView;
+        private DownloadingView _progressView;
         private FailedInstallView _failedView;
 
         public MainWindow() {
@@ -77,7 +77,7 @@ namespace OpenSoulSetup {
             _installCompleted = false;
 
             try {
-                _progressView = new ProgressInstallView();
+                _progressView = new DownloadingView();
                 _progressView.CloseRequested += OnCloseRequested;
                 ContentHost.Content = _progressView;
                 // ConfigureAwait(true) keeps the continuation on the UI thread, which the
@@ -147,7 +147,7 @@ namespace OpenSoulSetup {
         protected override void OnClosed(EventArgs e) {
             // Only a close while the progress view is showing and the run is not complete is
             // recorded as a failure. Closing from the confirm or failed view records nothing.
-            if (!_installCompleted && ContentHost.Content is ProgressInstallView)
+            if (!_installCompleted && ContentHost.Content is DownloadingView)
                 SetupStateStore.MarkFailed("Installation was canceled or the window was closed.", "", null);
             // Stops a pipeline run that is still in progress.
             _flowCts?.Cancel();
