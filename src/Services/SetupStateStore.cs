@@ -12,7 +12,7 @@ namespace OpenSoulSetup.Services
     {
         public static void MarkFailed(string message, string installDirectory, Exception? error)
         {
-            var directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), SetupConstants.ProductName);
+            var directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), SetupConstants.ProductName);
             Directory.CreateDirectory(directory);
             var state = new
             {
