@@ -127,17 +127,22 @@ namespace OpenSoulSetup {
         }
 
         private static void TryLaunchMainApp(string installDirectory) {
-            // Launch is skipped silently if the exe cannot be resolved or does not exist.
+            // Launch is skipped silently if the exe cannot be resolved or does not exist, and a
+            // failed start (e.g. a declined elevation prompt) leaves the completed install as it is.
             if (!SetupConstants.TryResolveMainExe(installDirectory, out string exe, out string wd))
                 return;
             if (!System.IO.File.Exists(exe))
                 return;
 
-            Process.Start(new ProcessStartInfo {
-                FileName = exe,
-                WorkingDirectory = wd,
-                UseShellExecute = true
-            });
+            try {
+                Process.Start(new ProcessStartInfo {
+                    FileName = exe,
+                    WorkingDirectory = wd,
+                    UseShellExecute = true
+                });
+            } catch (Exception ex) {
+                Console.WriteLine(ex);
+            }
         }
 
         private void OnCloseRequested(object sender, RoutedEventArgs e) {
