@@ -39,10 +39,11 @@ namespace OpenSoulSetup.Core
 
         public void Start()
         {
-            // Resetting the tick time keeps a long idle gap from producing one large jump.
-            _lastTick = DateTime.UtcNow;
+            // Resetting the tick time on a restart keeps a long idle gap from producing one large
+            // jump; a running timer keeps its tick time so repeated targets don't shrink each step.
             if (!_timer.IsEnabled)
             {
+                _lastTick = DateTime.UtcNow;
                 _timer.Start();
             }
         }
