@@ -30,8 +30,7 @@ namespace OpenSoulSetup {
             // is rebuilt on every resize because the geometry has a fixed size.
             if (ContentClip.ActualWidth <= 0.0 || ContentClip.ActualHeight <= 0.0)
                 return;
-            double clipR = Math.Max(0.0, 15.0);
-            ContentClip.Clip = new RectangleGeometry(new Rect(0, 0, ContentClip.ActualWidth, ContentClip.ActualHeight), clipR, clipR);
+            ContentClip.Clip = new RectangleGeometry(new Rect(0, 0, ContentClip.ActualWidth, ContentClip.ActualHeight), 15.0, 15.0);
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e) {
