@@ -53,8 +53,7 @@ namespace OpenSoulSetup {
 
         private void Hook() {
             if (_source != null) return;
-            var h = new WindowInteropHelper(_window);
-            IntPtr handle = h.Handle;
+            IntPtr handle = new WindowInteropHelper(_window).Handle;
             if (handle == IntPtr.Zero) return;
             _source = HwndSource.FromHwnd(handle);
             if (_source == null) return;
